@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+/// <summary>
+/// Callbacks run only if this object is the listener passed to Advertisement.Initialize.
+/// </summary>
+public class AdsInitializer : MonoBehaviour, IUnityAdsInitializationListener
+{
+    void Start()
+    {
+        StartCoroutine(WaitForInternetAndSwitchScene());
+    }
+
+    /// <summary>
+    /// Polls once per frame and finishes as soon as the device reports any network reachability.
+    /// </summary>
+    System.Collections.IEnumerator WaitForInternetAndSwitchScene()
+    {
+        while (Application.internetReachability == NetworkReachability.NotReachable)
+        {
+            yield return null;
+        }
+    }
+
+    /// <summary>
+    /// Ads can only be loaded after the SDK reports initialization. InterstitialAdsManager.Instance
+    /// must already be set by its Awake.
+    /// </summary>
+    public void OnInitializationComplete()
+    {
+        InterstitialAdsManager.Instance.LoadAd();
+    }
+
+    public void OnInitializationFailed(UnityAdsInitializationError error, string message)
+    {
+        Debug.Log("Ads initialization failed");
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MultiPorpuseManager : MonoBehaviour
+{
+    public void QuitGame()
+    {
+        // Application.Quit has no effect in the Unity editor.
+        Application.Quit();
+    }
+}

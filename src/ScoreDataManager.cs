@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+
+public class ScoreDataManager : MonoBehaviour
+{
+    public List<TextMeshProUGUI> leaderboardScoreTexts;
+
+    public void AddScore(int newScore)
+    {
+        // Onceki skorlari getir siralanmis sekilde
+        List<int> scores = DataStorageManager.Instance.Load();
+
+        // scorlarin bossa bir kaere daha olustur
+        if (scores == null) scores = new List<int>();
+
+        // yeni skoru sonuna ekle
+        scores.Add(newScore);
+
+        // en buyukten en kucuge sirala
+        scores.Sort();
+        // Sort then Reverse gives descending order, so [3,9,5] becomes [9,5,3].
+        scores.Reverse();
+
+        // ilk 5 taneyi uygula
+        DataStorageManager.Instance.SaveScores(scores);
+    }
+
+    /// <summary>
+    /// Returns null when no leaderboard file exists yet, so callers must handle that.
+    /// </summary>
+    public List<int> GetLeaderboardScores()
+    {
+        var scores = DataStorageManager.Instance.Load();
+
+        if (scores == null) DataStorageManager.Instance.Load();
+        
+        return scores;
+    }
+}
