@@ -59,7 +59,7 @@ public class HealthManager : MonoBehaviour
             GetComponent<CircleCollider2D>().enabled = false;
 
             VFXManager.Instance.ScreenShake(0.3f, 0.3f);
-            VFXManager.Instance.Quake(0.2f, 0.5f);
+            VFXManager.Instance.SlowMo(0.2f, 0.5f);
 
             songs currentSong;
 
