@@ -9,6 +9,15 @@ public class NearMissManager : MonoBehaviour
     public static bool bulletInZone = false;
     public BulletSpawner spawner;
 
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.gameObject.GetComponent<Bullet>().bulletState != BulletStates.markForDeletion)
+        {
+            other.gameObject.GetComponent<Bullet>().bulletState = BulletStates.inNearMissZone;
+            bulletInZone = true;
+        }
+    }
+
     void OnTriggerStay2D(Collider2D other)
     {
         if (other.gameObject.GetComponent<Bullet>().bulletState != BulletStates.markForDeletion)

@@ -9,6 +9,15 @@ public class PointZone : MonoBehaviour
     public static bool bulletInZone = false;
     public BulletSpawner spawner;
 
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.gameObject.GetComponent<Bullet>().bulletState != BulletStates.markForDeletion)
+        {
+            other.gameObject.GetComponent<Bullet>().bulletState = BulletStates.inPointZone;
+            bulletInZone = true;
+        }
+    }
+
     void OnTriggerStay2D(Collider2D other)
     {
         if (other.gameObject.GetComponent<Bullet>().bulletState != BulletStates.markForDeletion)

@@ -10,6 +10,11 @@ public class VFXManager : MonoBehaviour
 {
     public static VFXManager Instance;
 
+    void Awake()
+    {
+        Instance = this;
+    }
+
     public void StartWobble(RectTransform ui, float intensity, float speed)
     {
         StartCoroutine(Wobble(ui, intensity, speed));
