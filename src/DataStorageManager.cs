@@ -22,6 +22,11 @@ public class DataStorageManager : MonoBehaviour
 
     public LeaderboardData leaderboardData;
 
+    void Awake()
+    {
+        Instance = this;
+    }
+
     /// <summary>
     /// Always writes exactly five entries. It pads with 0 when fewer are given and drops anything
     /// past the fifth, so callers pass scores sorted highest first.

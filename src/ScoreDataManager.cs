@@ -6,6 +6,11 @@ public class ScoreDataManager : MonoBehaviour
 {
     public List<TextMeshProUGUI> leaderboardScoreTexts;
 
+    void Start()
+    {
+        ShowLeaderboard();
+    }
+
     public void AddScore(int newScore)
     {
         // Onceki skorlari getir siralanmis sekilde
@@ -24,6 +29,21 @@ public class ScoreDataManager : MonoBehaviour
 
         // ilk 5 taneyi uygula
         DataStorageManager.Instance.SaveScores(scores);
+
+        ShowLeaderboard();
+    }
+
+    /// <summary>
+    /// Text i shows score i. With no file yet the texts stay as they are.
+    /// </summary>
+    void ShowLeaderboard()
+    {
+        List<int> scores = GetLeaderboardScores();
+
+        if (scores == null) return;
+
+        for (int i = 0; i < leaderboardScoreTexts.Count; i++)
+            leaderboardScoreTexts[i].text = scores[i].ToString();
     }
 
     /// <summary>
