@@ -6,13 +6,17 @@ using UnityEngine.Advertisements;
 /// </summary>
 public class AdsInitializer : MonoBehaviour, IUnityAdsInitializationListener
 {
+    [SerializeField] private string gameId;
+    [SerializeField] private bool testMode = true;
+
     void Start()
     {
         StartCoroutine(WaitForInternetAndSwitchScene());
     }
 
     /// <summary>
-    /// Polls once per frame and finishes as soon as the device reports any network reachability.
+    /// Polls once per frame until the device reports any network reachability, then initializes the
+    /// SDK with this object as the listener.
     /// </summary>
     System.Collections.IEnumerator WaitForInternetAndSwitchScene()
     {
@@ -20,6 +24,8 @@ public class AdsInitializer : MonoBehaviour, IUnityAdsInitializationListener
         {
             yield return null;
         }
+
+        Advertisement.Initialize(gameId, testMode, this);
     }
 
     /// <summary>

@@ -12,7 +12,7 @@ public class InterstitialAdsManager : MonoBehaviour,
 
     private string adUnitId;
 
-    public int runCount;
+    public static int runCount;
     public int showEveryXRuns;
     
 
