@@ -277,8 +277,8 @@ public class SoundAndEffectTests : SceneTest
 
 public class AdsAndRestartTests : SceneTest
 {
-    /// <summary>Runs that end in a death, each after RestartGame; what is printed, each death's time scale among it.</summary>
-    static string Deaths(int count, NetworkReachability network)
+    /// <summary>Runs that end in a death, each after RestartGame: the ads printed and each death's time scale.</summary>
+    static IEnumerable<string> Deaths(int count, NetworkReachability network)
     {
         var output = new StringWriter();
         var console = Console.Out;
@@ -304,22 +304,21 @@ public class AdsAndRestartTests : SceneTest
         {
             Console.SetOut(console);
         }
-        return output.ToString();
+        return output.ToString().Split('\n').Where(l => l.StartsWith("[ad") || l.StartsWith("timeScale"));
     }
 
     [Fact]
     public void EverySecondRunEndsWithAnAd()
     {
         InterstitialAdsManager.runCount = 0;
-        var lines = Deaths(4, NetworkReachability.ReachableViaLocalAreaNetwork).Split('\n').Where(l => l.StartsWith("[ad") || l.StartsWith("time"));
+        var lines = Deaths(4, NetworkReachability.ReachableViaLocalAreaNetwork);
         // The first death leaves the death's slow motion; the second shows an ad whose end resumes time.
         Assert.Equal(new[] { "timeScale 0.2", "[ad shown: Interstitial_Android]", "timeScale 1", "timeScale 0.2", "[ad shown: Interstitial_Android]", "timeScale 1" }, lines);
 
         InterstitialAdsManager.runCount = 1;
-        string offline = Deaths(1, NetworkReachability.NotReachable);
+        // Due but not shown: the time stays paused.
+        Assert.Equal(new[] { "timeScale 0" }, Deaths(1, NetworkReachability.NotReachable));
         Assert.False(Advertisement.isInitialized);
-        Assert.DoesNotContain("[ad", offline);
-        Assert.Contains("timeScale 0", offline);
     }
 
     [Fact]
