@@ -91,7 +91,7 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        static readonly string[] layers = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "Player" };
+        static readonly string[] layers = { "Default", "Player" };
 
         public static int NameToLayer(string layerName) => Array.IndexOf(layers, layerName);
 
