@@ -100,8 +100,9 @@ namespace UnityEngine
             int mask = 0;
             foreach (var name in layerNames)
             {
-                if (NameToLayer(name) >= 0)
-                    mask |= 1 << NameToLayer(name);
+                int layer = NameToLayer(name);
+                if (layer >= 0)
+                    mask |= 1 << layer;
             }
             return mask;
         }

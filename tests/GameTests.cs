@@ -187,8 +187,7 @@ public class DeathAndLeaderboardTests : SceneTest
         for (int i = 0; i < 2; i++)
         {
             Assert.False(m.spawner.gameEnded);
-            UnityEngine.Object.Instantiate(m.spawner.bulletPrefabBurst, m.player.transform.position, Quaternion.identity);
-            Host.Pass(0.1f);
+            Hit(m);
         }
 
         Assert.Equal(0, m.health.hitpoints);

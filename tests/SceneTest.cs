@@ -39,11 +39,17 @@ public abstract class SceneTest : IDisposable
         return bullet;
     }
 
-    /// <summary>Takes the last hitpoint with a bullet dropped on the player.</summary>
+    /// <summary>Drops a bullet on the player and lets its hit land.</summary>
+    protected static void Hit(MainScene m)
+    {
+        UnityEngine.Object.Instantiate(m.spawner.bulletPrefabBurst, m.player.transform.position, Quaternion.identity);
+        Host.Pass(0.1f);
+    }
+
+    /// <summary>Takes the last hitpoint.</summary>
     protected static void Kill(MainScene m)
     {
         m.health.hitpoints = 1;
-        UnityEngine.Object.Instantiate(m.spawner.bulletPrefabBurst, m.player.transform.position, Quaternion.identity);
-        Host.Pass(0.1f);
+        Hit(m);
     }
 }
