@@ -93,7 +93,7 @@ public class HealthManager : MonoBehaviour
             // on this object.
             Destroy(transform.gameObject);
 
-            Instantiate(deathEffectPrefab, transform.position, Quaternion.identity, transform);
+            Instantiate(deathEffectPrefab, transform.position, Quaternion.identity);
 
             // Records the final score in the saved top-five list.
             scoreDataManager.AddScore(ScoreManager.Instance.totalScore);

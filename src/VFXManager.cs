@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
@@ -10,6 +11,15 @@ public class VFXManager : MonoBehaviour
 {
     public static VFXManager Instance;
 
+    // The elements whose wobble or breathing loop runs until its Stop call.
+    readonly HashSet<RectTransform> wobbling = new HashSet<RectTransform>();
+    readonly HashSet<TMP_Text> breathing = new HashSet<TMP_Text>();
+
+    // Where each shaken transform rests and how many shakes are moving it, so that a shake that
+    // starts during another one goes back to the same place.
+    readonly Dictionary<Transform, Vector3> restPositions = new Dictionary<Transform, Vector3>();
+    readonly Dictionary<Transform, int> shakeCounts = new Dictionary<Transform, int>();
+
     void Awake()
     {
         Instance = this;
@@ -17,20 +27,22 @@ public class VFXManager : MonoBehaviour
 
     public void StartWobble(RectTransform ui, float intensity, float speed)
     {
+        wobbling.Add(ui);
         StartCoroutine(Wobble(ui, intensity, speed));
     }
 
     public void StopWobble(RectTransform ui)
     {
+        wobbling.Remove(ui);
         ui.localRotation = Quaternion.identity; // reset rotation
     }
 
     /// <summary>
-    /// Loops until coroutines on this component are stopped.
+    /// Loops until StopWobble is called for ui or coroutines on this component are stopped.
     /// </summary>
     IEnumerator Wobble(RectTransform ui, float intensity, float speed)
     {
-        while (true)
+        while (wobbling.Contains(ui))
         {
             // Swings between plus and minus intensity degrees. speed is in radians per second of
             // Time.time.
@@ -47,9 +59,12 @@ public class VFXManager : MonoBehaviour
 
     IEnumerator ShakeRoutine(float intensity, float duration)
     {
-        // Offsets are relative to the position when the shake starts, and that position is
-        // restored at the end.
-        Vector3 originalPos = Camera.main.transform.localPosition;
+        // Offsets are relative to the position when the first running shake started, and that
+        // position is restored at the end.
+        Transform shaken = Camera.main.transform;
+        shakeCounts[shaken] = shakeCounts.GetValueOrDefault(shaken) + 1;
+        restPositions.TryAdd(shaken, shaken.localPosition);
+        Vector3 originalPos = restPositions[shaken];
         float elapsed = 0f;
 
         while (elapsed < duration)
@@ -66,6 +81,8 @@ public class VFXManager : MonoBehaviour
         }
 
         Camera.main.transform.localPosition = originalPos;
+        if (--shakeCounts[shaken] == 0)
+            restPositions.Remove(shaken);
     }
 
     public void SlowMo(float ratio, float duration)
@@ -80,11 +97,13 @@ public class VFXManager : MonoBehaviour
 
     public void StartBreathing(TMP_Text text, float intensity)
     {
+        breathing.Add(text);
         StartCoroutine(TextBreatheRoutine(text, intensity));
     }
 
     public void StopBreathing(TMP_Text text)
     {
+        breathing.Remove(text);
         text.transform.localScale = Vector3.one; // reset scale
     }
 
@@ -111,7 +130,9 @@ public class VFXManager : MonoBehaviour
 
     IEnumerator ShakeTextRoutine(TMP_Text text, float intensity, float duration)
     {
-        Vector3 originalPos = text.transform.localPosition;
+        shakeCounts[text.transform] = shakeCounts.GetValueOrDefault(text.transform) + 1;
+        restPositions.TryAdd(text.transform, text.transform.localPosition);
+        Vector3 originalPos = restPositions[text.transform];
         float elapsed = 0f;
 
         while (elapsed < duration)
@@ -124,11 +145,13 @@ public class VFXManager : MonoBehaviour
         }
 
         text.transform.localPosition = originalPos;
+        if (--shakeCounts[text.transform] == 0)
+            restPositions.Remove(text.transform);
     }
 
     IEnumerator TextBreatheRoutine(TMP_Text text, float intensity)
     {
-        while (true)
+        while (breathing.Contains(text))
         {
             // Scale swings 1 plus or minus 0.05*intensity, about once every 3.1 seconds. Intensity
             // 2 gives 0.9 to 1.1.

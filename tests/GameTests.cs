@@ -198,6 +198,8 @@ public class DeathAndLeaderboardTests : SceneTest
         Assert.Equal(0.3f, m.sfx.songAudiosources[(int)songs.gameplay].volume);
         Assert.Equal(1f, m.sfx.songAudiosources[(int)songs.gameOver].volume);
         Assert.DoesNotContain(m.player, Engine.sceneObjects);
+        var effect = Assert.Single(Engine.sceneObjects, o => o.name == "DeathEffect(Clone)");
+        Assert.Equal(m.player.transform.position, effect.transform.position);
 
         m = Quiet();
         m.sfx.isMuted = true;
@@ -252,7 +254,7 @@ public class SoundAndEffectTests : SceneTest
     }
 
     [Fact]
-    public void ShakesPutThingsBackAndSlowMotionEnds()
+    public void ShakesPutThingsBackSlowMotionEndsAndLoopsStop()
     {
         var m = Quiet();
         var camera = Camera.main.transform;
@@ -267,10 +269,26 @@ public class SoundAndEffectTests : SceneTest
         Assert.NotEqual(textAt, text.localPosition);
         Assert.Equal(0f, Time.timeScale);
 
+        // Shakes that start during others go back to the same place.
+        m.vfx.ScreenShake(0.3f, 0.3f);
+        m.vfx.TextShake(m.score.scoreText, 2f, 0.2f);
         Host.Pass(0.5f);
         Assert.Equal(cameraAt, camera.localPosition);
         Assert.Equal(textAt, text.localPosition);
         Assert.Equal(1f, Time.timeScale);
+
+        var ui = new RectTransform();
+        m.vfx.StartWobble(ui, 10f, 3f);
+        m.vfx.StartBreathing(m.score.scoreText, 2f);
+        Host.Pass(0.2f);
+        Assert.NotEqual(Quaternion.identity, ui.localRotation);
+        Assert.NotEqual(Vector3.one, text.localScale);
+
+        m.vfx.StopWobble(ui);
+        m.vfx.StopBreathing(m.score.scoreText);
+        Host.Pass(0.2f);
+        Assert.Equal(Quaternion.identity, ui.localRotation);
+        Assert.Equal(Vector3.one, text.localScale);
     }
 }
 
