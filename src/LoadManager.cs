@@ -11,7 +11,7 @@ public class LoadManager : MonoBehaviour
 
     public void ActivateScene()
     {
-        AsyncOperation op = SceneManager.LoadSceneAsync(1);
+        SceneManager.LoadSceneAsync(1);
         
     }
 

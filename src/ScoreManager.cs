@@ -73,7 +73,7 @@ public class ScoreManager : MonoBehaviour
         totalScore += intScore;
 
         // Heat scales with the multiplier before it is raised below, so multiplier 4 adds 20.
-        AddHeat((int)(5f * nearMissMultiplier));
+        AddHeat(5 * nearMissMultiplier);
 
         SyncTextScore(shake);
 
