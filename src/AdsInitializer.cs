@@ -11,14 +11,14 @@ public class AdsInitializer : MonoBehaviour, IUnityAdsInitializationListener
 
     void Start()
     {
-        StartCoroutine(WaitForInternetAndSwitchScene());
+        StartCoroutine(WaitForInternetAndInitializeAds());
     }
 
     /// <summary>
     /// Polls once per frame until the device reports any network reachability, then initializes the
     /// SDK with this object as the listener.
     /// </summary>
-    System.Collections.IEnumerator WaitForInternetAndSwitchScene()
+    System.Collections.IEnumerator WaitForInternetAndInitializeAds()
     {
         while (Application.internetReachability == NetworkReachability.NotReachable)
         {

@@ -150,12 +150,12 @@ public class BulletSpawner : MonoBehaviour
 
             // A hit on the Player layer means the shot already crosses the player. Otherwise it is
             // bent toward the diagonal point.
-            bool check = Physics2D.Raycast(pos, dir, Mathf.Infinity,
+            bool hitsPlayer = Physics2D.Raycast(pos, dir, Mathf.Infinity,
              LayerMask.GetMask("Player"));
 
             // A Lerp weight of 0.1 to 0.2 keeps 80 to 90 percent of the diagonal aim. The result
             // need not be unit length, because Init normalizes it.
-            if (check == false)
+            if (hitsPlayer == false)
                 dir = Vector2.Lerp(((Vector2)target.position + new Vector2(x, y) - pos).normalized, dir.normalized, Random.Range(0.1f, 0.2f));
 
             GameObject bullet = Instantiate(
@@ -303,10 +303,10 @@ public class BulletSpawner : MonoBehaviour
                 y = -2;
             }
 
-            bool check = Physics2D.Raycast(pos, dir, Mathf.Infinity,
+            bool hitsPlayer = Physics2D.Raycast(pos, dir, Mathf.Infinity,
              LayerMask.GetMask("Player"));
 
-            if (check == false)
+            if (hitsPlayer == false)
                 dir = Vector2.Lerp(((Vector2)target.position + new Vector2(x, y) - pos).normalized, dir.normalized, Random.Range(0.1f, 0.2f));
 
             GameObject bullet = Instantiate(
